@@ -32,8 +32,8 @@ namespace VisGain.Tests
             gain.GetValue("10,x");
             Assert.Equal(new Gain(10, 255, 255), gain);
             DGain dgain = new DGain();
-            dgain.GetValue("y,1.5");
-            Assert.Equal(new DGain(255, 1.5, 255), dgain);
+            dgain.GetValue("y,z,1.5");
+            Assert.Equal(new DGain(255, 255, 1.5), dgain);
             FGain fgain = new FGain();
             fgain.GetValue("0.5,,z");
             Assert.Equal(new FGain(0.5f, 255f, 255f), fgain);
