@@ -100,7 +100,7 @@ namespace VisGain
                 if (gain.R < 512)
                     g = (658.0 + d) / (658.0 - d) / 1.04 * before.R / after.R;
                 else
-                    g = Math.Pow(10, (0.0354 * d - 0.04) / 20.0 * before.R / after.R);
+                    g = Math.Pow(10, (0.0354 * d - 0.04) / 20.0) * before.R / after.R;
 
                 // The log branch truncates instead of rounding, unlike the rational branch.
                 if (g < 8)
@@ -112,7 +112,7 @@ namespace VisGain
                 if (gain.G < 512)
                     g = (658.0 + d) / (658.0 - d) / 1.04 * before.G / after.G;
                 else
-                    g = Math.Pow(10, (0.0354 * d - 0.04) / 20.0 * before.G / after.G);
+                    g = Math.Pow(10, (0.0354 * d - 0.04) / 20.0) * before.G / after.G;
 
                 if (g < 8)
                     ngain.G = (int)Math.Round((g * 1.04 - 1.0) * 658.0 / (g * 1.04 + 1.0));
@@ -123,7 +123,7 @@ namespace VisGain
                 if (gain.B < 512)
                     g = (658.0 + d) / (658.0 - d) / 1.04 * before.B / after.B;
                 else
-                    g = Math.Pow(10, (0.0354 * d - 0.04) / 20.0 * before.B / after.B);
+                    g = Math.Pow(10, (0.0354 * d - 0.04) / 20.0) * before.B / after.B;
                 if (g < 8)
                     ngain.B = (int)Math.Round((g * 1.04 - 1.0) * 658.0 / (g * 1.04 + 1.0));
                 else

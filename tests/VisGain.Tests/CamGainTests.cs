@@ -91,9 +91,10 @@ namespace VisGain.Tests
             // rational result is not held below 512 (x7.98 gives 517).
             Assert.Equal(new Gain(231, 0, 517), CamGain.CalcNewGain(new Gain(0, 0, 511),
                 new FGain(208, 50, 1044), new FGain(100, 100, 1000), 2));
-            // X8M dB curve truncates: 659.89 gives 659; 1023 is the ceiling.
-            Assert.Equal(new Gain(659, 1023, 0), CamGain.CalcNewGain(new Gain(600, 1000, 0),
-                new FGain(110, 2, 1), new FGain(100, 1, 1), 2));
+            // X8M dB curve: the ratio multiplies the factor, so x1.12 adds 27.81 steps, truncated
+            // to 627; 1023 is the ceiling; 512 (x8.02) times 1.1 is 535.39, so 535.
+            Assert.Equal(new Gain(627, 1023, 535), CamGain.CalcNewGain(new Gain(600, 1000, 512),
+                new FGain(112, 2, 110), new FGain(100, 1, 100), 2));
             Assert.Equal(new Gain(0, 0, 0), CamGain.CalcNewGain(new Gain(160, 160, 240),
                 new FGain(1, 1, 1), new FGain(1, 1, 1), 9));
         }
