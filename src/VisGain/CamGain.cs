@@ -181,7 +181,7 @@ namespace VisGain
         static public DGain GetCamGain(Gain gain, int col, int camtypeflg)
         {
             DGain dgain = new DGain();
-            dgain = CalcColorAve1(gain, col, camtypeflg);
+            dgain = CalcCamGain(gain, col, camtypeflg);
             return dgain;
         }
 
@@ -195,7 +195,7 @@ namespace VisGain
         }
 
         /// <summary>
-        /// Inverse of CalcColorAve1. col is a bit mask: 1 R, 2 G, 4 B. Unselected channels stay 0,
+        /// Inverse of CalcCamGain. col is a bit mask: 1 R, 2 G, 4 B. Unselected channels stay 0,
         /// except where the model's clamp lifts them to its minimum (254 for 20E; 280, 220, 310 for
         /// 10E).
         /// </summary>
@@ -346,7 +346,7 @@ namespace VisGain
         /// Register-to-factor conversion for the channels in col, clamped to each model's factor
         /// range. Unselected channels stay 0.0.
         /// </summary>
-        private static DGain CalcColorAve1(Gain g, int col, int camtypeflg)
+        private static DGain CalcCamGain(Gain g, int col, int camtypeflg)
         {
             double max;
             double min;
