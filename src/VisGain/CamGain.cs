@@ -169,10 +169,7 @@ namespace VisGain
 
         static public Gain Init()
         {
-            Gain gain = new Gain();
-            gain = new Gain(0, 0, 0);
-
-            return gain;
+            return new Gain(0, 0, 0);
         }
 
         /// <summary>
@@ -180,9 +177,7 @@ namespace VisGain
         /// </summary>
         static public DGain GetCamGain(Gain gain, int col, int camtypeflg)
         {
-            DGain dgain = new DGain();
-            dgain = CalcCamGain(gain, col, camtypeflg);
-            return dgain;
+            return CalcCamGain(gain, col, camtypeflg);
         }
 
         /// <summary>
