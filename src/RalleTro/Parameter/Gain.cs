@@ -33,13 +33,12 @@ namespace RalleTro.Parameter
         /// </summary>
         public void GetValue(String str)
         {
-            String[] sarry;
-            sarry = str.Split(',');
+            String[] fields = str.Split(',');
 
             try
             {
 
-                R = Int32.Parse(sarry[0]);
+                R = Int32.Parse(fields[0]);
             }
             catch
             {
@@ -47,7 +46,7 @@ namespace RalleTro.Parameter
             }
             try
             {
-                G = Int32.Parse(sarry[1]);
+                G = Int32.Parse(fields[1]);
             }
             catch
             {
@@ -55,7 +54,7 @@ namespace RalleTro.Parameter
             }
             try
             {
-                B = Int32.Parse(sarry[2]);
+                B = Int32.Parse(fields[2]);
             }
             catch
             {
@@ -129,13 +128,12 @@ namespace RalleTro.Parameter
         /// </summary>
         public void GetValue(String str)
         {
-            String[] sarry;
-            sarry = str.Split(',');
+            String[] fields = str.Split(',');
 
             try
             {
 
-                R = Double.Parse(sarry[0]);
+                R = Double.Parse(fields[0]);
             }
             catch
             {
@@ -143,7 +141,7 @@ namespace RalleTro.Parameter
             }
             try
             {
-                G = Double.Parse(sarry[1]);
+                G = Double.Parse(fields[1]);
             }
             catch
             {
@@ -151,7 +149,7 @@ namespace RalleTro.Parameter
             }
             try
             {
-                B = Double.Parse(sarry[2]);
+                B = Double.Parse(fields[2]);
             }
             catch
             {
@@ -200,13 +198,12 @@ namespace RalleTro.Parameter
 
         public void GetValue(String str)
         {
-            String[] sarry;
-            sarry = str.Split(',');
+            String[] fields = str.Split(',');
 
             try
             {
 
-                R = Single.Parse(sarry[0]);
+                R = Single.Parse(fields[0]);
             }
             catch
             {
@@ -214,7 +211,7 @@ namespace RalleTro.Parameter
             }
             try
             {
-                G = Single.Parse(sarry[1]);
+                G = Single.Parse(fields[1]);
             }
             catch
             {
@@ -222,7 +219,7 @@ namespace RalleTro.Parameter
             }
             try
             {
-                B = Single.Parse(sarry[2]);
+                B = Single.Parse(fields[2]);
             }
             catch
             {
