@@ -594,7 +594,7 @@ namespace VisGain
                 }
 
                 r = lvalue[2];
-                if (dTarget / lvalue[2] < 8.0)
+                if (dTarget / r < 8.0)
                 {
                     d.B = (dTarget / r * 1.04 - 1.0) * 658.0 / (dTarget / r * 1.04 + 1.0);
                     if (d.B > 511)
