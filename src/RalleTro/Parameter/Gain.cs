@@ -92,9 +92,7 @@ namespace RalleTro.Parameter
         /// </summary>
         public Gain Add(Gain gain)
         {
-            Gain ngain;
-
-            ngain = new Gain(this.R, this.G, this.B);
+            Gain ngain = new Gain(this.R, this.G, this.B);
 
             ngain.R = ngain.R + gain.R;
             ngain.G = ngain.G + gain.G;
@@ -168,9 +166,7 @@ namespace RalleTro.Parameter
 
         public DGain Add(DGain dgain)
         {
-            DGain ndgain;
-
-            ndgain = new DGain(this.R, this.G, this.B);
+            DGain ndgain = new DGain(this.R, this.G, this.B);
 
             ndgain.R = ndgain.R + dgain.R;
             ndgain.B = ndgain.B + dgain.B;
@@ -229,8 +225,7 @@ namespace RalleTro.Parameter
 
         public FGain Add(FGain fg)
         {
-            FGain nfg;
-            nfg = new FGain(this.R, this.G, this.B);
+            FGain nfg = new FGain(this.R, this.G, this.B);
             nfg.R = this.R + fg.R;
             nfg.G = this.G + fg.G;
             nfg.B = this.B + fg.B;
@@ -239,8 +234,7 @@ namespace RalleTro.Parameter
 
         public FGain Sub(FGain fg)
         {
-            FGain nfg;
-            nfg = new FGain(this.R, this.G, this.B);
+            FGain nfg = new FGain(this.R, this.G, this.B);
             nfg.R = this.R - fg.R;
             nfg.G = this.G - fg.G;
             nfg.B = this.B - fg.B;
@@ -253,8 +247,7 @@ namespace RalleTro.Parameter
         /// </summary>
         public FGain Ratio(FGain fg)
         {
-            FGain nfg;
-            nfg = new FGain(this.R, this.G, this.B);
+            FGain nfg = new FGain(this.R, this.G, this.B);
             nfg.R = fg.R / this.R *100;
             nfg.G = fg.G / this.G *100;
             nfg.B = fg.B / this.B *100;
